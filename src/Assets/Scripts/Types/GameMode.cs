@@ -1,0 +1,12 @@
+namespace Assets.Scripts.Types
+{
+    /// <summary>
+    /// Settings.CurrentGameMode starts at ChaosDiddler.
+    /// </summary>
+    public enum GameMode
+    {
+        Unknown,
+        SingleDiddler,
+        ChaosDiddler
+    }
+}
