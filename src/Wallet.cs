@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Assets.Scripts;
 using Assets.Scripts.Types;
 using UnityEngine;
 using UnityEngine.SceneManagement;
