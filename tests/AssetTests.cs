@@ -30,7 +30,7 @@ public class AssetTests : EngineTest
         SceneManager.LoadScene(0);
         Step();
         Assert.Same(playing, Engine.LiveObjects().Single(o => o.tag == "Music"));
-        Assert.Single(Log.ToString().Split("plays intro")[1..]);
+        Assert.Equal(2, Log.ToString().Split("plays intro").Length);
     }
 
     [Fact]

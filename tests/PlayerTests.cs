@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Assets;
 using Assets.Scripts;
@@ -39,6 +40,20 @@ public class PlayerTests : EngineTest
         return MakeNode<Node>(0, 0, Make<Transform>("a", 3, 0), Make<Transform>("b", 0, 3));
     }
 
+    static void InSingleDiddlerMode(Action test)
+    {
+        var mode = Settings.CurrentGameMode;
+        Settings.CurrentGameMode = GameMode.SingleDiddler;
+        try
+        {
+            test();
+        }
+        finally
+        {
+            Settings.CurrentGameMode = mode;
+        }
+    }
+
     [Fact]
     public void FirstPressOnASourceJoinsAPlayerWithItsCursor()
     {
@@ -52,7 +67,7 @@ public class PlayerTests : EngineTest
         var second = Cursor("J2_");
         Assert.Equal(CryptoClashPlayerState.Diddler, first.player.PlayerState);
         Assert.Equal(CryptoClashPlayerState.Unknown, second.player.PlayerState);
-        var index = System.Array.IndexOf(s_Palette, first.GetComponent<SpriteRenderer>().color);
+        var index = Array.IndexOf(s_Palette, first.GetComponent<SpriteRenderer>().color);
         Assert.Equal(s_Palette[index + 1], second.GetComponent<SpriteRenderer>().color);
     }
 
@@ -84,16 +99,11 @@ public class PlayerTests : EngineTest
         Press("K1_BUTTON_LB");
         Assert.Equal("a", OutputsOf(node).Single().Target.name);
 
-        Settings.CurrentGameMode = GameMode.SingleDiddler;
-        try
+        InSingleDiddlerMode(() =>
         {
             Press("K1_BUTTON_RB");
             Assert.Equal("a", OutputsOf(node).Single().Target.name);
-        }
-        finally
-        {
-            Settings.CurrentGameMode = GameMode.ChaosDiddler;
-        }
+        });
     }
 
     [Fact]
@@ -102,17 +112,12 @@ public class PlayerTests : EngineTest
         var node = Router();
         Game(0.1f);
         Press("K1_BUTTON_A");
-        Settings.CurrentGameMode = GameMode.SingleDiddler;
-        try
+        InSingleDiddlerMode(() =>
         {
             StepUntil(() => Log.ToString().Contains("Active PlayerId"));
             Press("K1_BUTTON_RB");
             Assert.Equal("b", OutputsOf(node).Single().Target.name);
-        }
-        finally
-        {
-            Settings.CurrentGameMode = GameMode.ChaosDiddler;
-        }
+        });
     }
 
     [Fact]

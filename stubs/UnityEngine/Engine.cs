@@ -186,14 +186,13 @@ namespace UnityEngine
         /// </summary>
         static bool Call(MonoBehaviour behaviour, string name, object[] args)
         {
-            var argType = args.Length == 0 ? null : args[0] == null ? typeof(object) : args[0].GetType();
-            var key = behaviour.GetType().FullName + "." + name + "(" + argType + ")";
+            var key = behaviour.GetType().FullName + "." + name + "(" + (args.Length == 0 ? "" : args[0] == null ? "null" : args[0].GetType().FullName) + ")";
             MethodInfo method;
             if (!s_Methods.TryGetValue(key, out method))
             {
                 for (var type = behaviour.GetType(); method == null && type != null; type = type.BaseType)
                 {
-                    method = type.GetMethods(k_Methods).FirstOrDefault(m => m.Name == name && Fits(m.GetParameters(), argType));
+                    method = type.GetMethods(k_Methods).FirstOrDefault(m => m.Name == name && Fits(m.GetParameters(), args));
                 }
                 s_Methods[key] = method;
             }
@@ -212,13 +211,14 @@ namespace UnityEngine
             return true;
         }
 
-        static bool Fits(ParameterInfo[] parameters, Type argType)
+        static bool Fits(ParameterInfo[] parameters, object[] args)
         {
-            if (argType == null)
+            if (parameters.Length != args.Length)
             {
-                return parameters.Length == 0;
+                return false;
             }
-            return parameters.Length == 1 && (parameters[0].ParameterType.IsAssignableFrom(argType) || argType == typeof(object) && !parameters[0].ParameterType.IsValueType);
+            var type = args.Length == 0 ? null : parameters[0].ParameterType;
+            return args.Length == 0 || (args[0] == null ? !type.IsValueType : type.IsInstanceOfType(args[0]));
         }
 
         internal static void Destroy(Object obj)
