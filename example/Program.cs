@@ -57,6 +57,10 @@ static class Program
             var now = clock.Elapsed.TotalSeconds;
             Engine.Frame((float)(now - last));
             last = now;
+            if (line != null && line.Trim().Length == 0)
+            {
+                Engine.PrintScene(Console.Out);
+            }
             foreach (var name in pressed)
             {
                 Input.SetButton(name, false);
@@ -69,15 +73,11 @@ static class Program
 
     /// <summary>
     /// A bare token presses a button or key for one frame, NAME=VALUE holds an axis (or a key, when
-    /// not 0), and an empty line prints the scene. Returns the names pressed for this frame.
+    /// not 0). Returns the names pressed for this frame.
     /// </summary>
     static string[] Apply(string line)
     {
         var tokens = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-        if (tokens.Length == 0)
-        {
-            Engine.PrintScene(Console.Out);
-        }
         foreach (var token in tokens.Where(t => t.Contains("=")))
         {
             var parts = token.Split('=');
