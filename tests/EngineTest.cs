@@ -72,7 +72,7 @@ public abstract class EngineTest : IDisposable
 
     protected static T[] Live<T>() where T : Component
     {
-        return Engine.LiveObjects().Select(o => o.GetComponent<T>()).Where(c => c).ToArray();
+        return Engine.Live<T>().ToArray();
     }
 
     protected static T MakeNode<T>(float x, float y, params Transform[] connections) where T : Node, new()

@@ -138,7 +138,10 @@ namespace UnityEngine
             return string.Format("rgba({0}, {1}, {2}, {3})", Format(value.r), Format(value.g), Format(value.b), Format(value.a));
         }
 
-        internal static List<T> Live<T>()
+        /// <summary>
+        /// Every component of type T on a live GameObject.
+        /// </summary>
+        public static List<T> Live<T>()
         {
             return LiveObjects().SelectMany(o => o.m_Components.OfType<T>()).ToList();
         }
