@@ -30,6 +30,10 @@ public class DiddleCursor : MonoBehaviour
     {        
         var position = gameObject.transform.position;
         position.y -= gridSpacing;
+        if (position.y < 0)
+        {
+            position.y = 0;
+        }
         
         gameObject.transform.position = position;
         GetComponent<AudioSource>().PlayOneShot(moveSound);
@@ -39,6 +43,10 @@ public class DiddleCursor : MonoBehaviour
     {
         var position = gameObject.transform.position;
         position.x -= gridSpacing;
+        if (position.x < 0)
+        {
+            position.x = 0;
+        }
         gameObject.transform.position = position;
         GetComponent<AudioSource>().PlayOneShot(moveSound);
     }

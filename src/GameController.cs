@@ -31,12 +31,14 @@ public class GameController : MonoBehaviour
             // The player's name is the Guid text until something else sets it.
             var cryptoClashPlayer = new CryptoClashPlayer(inputController.PlayerId, diddleCursorInstance, inputController, CryptoClashPlayerState.Unknown, inputController.PlayerId.ToString());
             diddleCursorInstance.player = cryptoClashPlayer;
-            // New cursors start out of turn, so they cannot rotate nodes until NewTurn picks them.
+            // New cursors start out of turn, so they cannot rotate nodes until NewTurn picks them;
+            // only the first player's cursor starts in turn, as that player starts as the Diddler.
             diddleCursorInstance.EndTurn();
             _CryptoClashPlayers.Add(inputController.PlayerId, cryptoClashPlayer);
             if (_CryptoClashPlayers.Count == 1)
             {
                 cryptoClashPlayer.PlayerState = CryptoClashPlayerState.Diddler;
+                diddleCursorInstance.StartTurn();
             }
         }
     }

@@ -17,7 +17,11 @@ public class ControllerTests : EngineTest
         controller.XBoxDPadButtonDown.AddListener((c, source, button) => events.Add(source + " down " + button));
         controller.XBoxDPadButtonUp.AddListener((c, source, button) => events.Add("up " + button));
 
-        Press("K1_BUTTON_B");
+        UnityEngine.Input.SetButton("K1_BUTTON_B", true);
+        Step(2);
+        Assert.Equal(new[] { "down B" }, events);
+        UnityEngine.Input.SetButton("K1_BUTTON_B", false);
+        Step();
         Assert.Equal(new[] { "down B", "up B" }, events);
         Assert.True(controller.HasReceivedInput);
 

@@ -72,7 +72,7 @@ public class PlayerTests : EngineTest
     }
 
     [Fact]
-    public void DPadMovesTheCursorOneStepAndStopsAtTheRightAndTopEdges()
+    public void DPadMovesTheCursorOneStepAndStopsAtTheGridEdges()
     {
         Game();
         Pad("K2_DPAD_X", 1);
@@ -87,6 +87,11 @@ public class PlayerTests : EngineTest
         Pad("K2_DPAD_X", -1);
         Pad("K2_DPAD_Y", -1);
         Assert.Equal(new Vector3(1, 1, 0), cursor.transform.position);
+        Pad("K2_DPAD_X", -1);
+        Pad("K2_DPAD_X", -1);
+        Pad("K2_DPAD_Y", -1);
+        Pad("K2_DPAD_Y", -1);
+        Assert.Equal(new Vector3(0, 0, 0), cursor.transform.position);
     }
 
     [Fact]
@@ -101,7 +106,7 @@ public class PlayerTests : EngineTest
 
         InSingleDiddlerMode(() =>
         {
-            Press("K1_BUTTON_RB");
+            Press("K2_BUTTON_RB");
             Assert.Equal("a", OutputsOf(node).Single().Target.name);
         });
     }

@@ -136,9 +136,9 @@ namespace Assets
 
         public bool GetButtonDown(XBoxButton xboxButton)
         {
-            // Input.GetButtonDown is true only on the frame of the press, so the tracked state
-            // goes back to false on the next frame.
-            return Input.GetButtonDown(GetXBoxButtonName(xboxButton));
+            // Input.GetButton stays true while the button is held, so the tracked state turns
+            // false only on release.
+            return Input.GetButton(GetXBoxButtonName(xboxButton));
         }
 
         public bool GetButtonUp(XBoxButton xboxButton)

@@ -18,11 +18,11 @@ namespace UnityEngine
         static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 
         /// <summary>
-        /// True only in the frame the button was pressed.
+        /// True while the button is held.
         /// </summary>
-        public static bool GetButtonDown(string buttonName)
+        public static bool GetButton(string buttonName)
         {
-            return s_Pressed.Contains(buttonName);
+            return s_Held.Contains(buttonName);
         }
 
         /// <summary>
