@@ -13,7 +13,6 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<string> s_Held = new HashSet<string>();
-        static readonly HashSet<string> s_Pressed = new HashSet<string>();
         static readonly HashSet<string> s_Released = new HashSet<string>();
         static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 
@@ -44,11 +43,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// True while the key is held, and in the frame it was pressed.
+        /// True while the key is held.
         /// </summary>
         public static bool GetKey(KeyCode key)
         {
-            return s_Held.Contains(key.ToString()) || s_Pressed.Contains(key.ToString());
+            return s_Held.Contains(key.ToString());
         }
 
         /// <summary>
@@ -56,11 +55,11 @@ namespace UnityEngine
         /// </summary>
         public static void SetButton(string name, bool down)
         {
-            if (down && s_Held.Add(name))
+            if (down)
             {
-                s_Pressed.Add(name);
+                s_Held.Add(name);
             }
-            else if (!down && s_Held.Remove(name))
+            else if (s_Held.Remove(name))
             {
                 s_Released.Add(name);
             }
@@ -73,7 +72,6 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
-            s_Pressed.Clear();
             s_Released.Clear();
         }
 
