@@ -91,7 +91,7 @@ public class Node : MonoBehaviour
 
     protected Packet SpawnPacket(Transform target, CurrencyType type, float value)
     {
-        Transform packet = Instantiate(PacketPrefab, transform.position, Quaternion.identity) as Transform;        
+        Transform packet = Instantiate(PacketPrefab, transform.position, Quaternion.identity);        
         var packetScript = packet.GetComponent<Packet>();
         packetScript.Target = target;
         packetScript.CurrencyType = type;
@@ -103,7 +103,7 @@ public class Node : MonoBehaviour
     {
         foreach (Transform connection in Connections)
         {
-            Transform line = Instantiate(Line, transform.position, Quaternion.identity) as Transform;
+            Transform line = Instantiate(Line, transform.position, Quaternion.identity);
             line.parent = transform;
             var renderer = line.GetComponent<LineRenderer>();
             renderer.SetPosition(0, transform.position);
@@ -133,7 +133,7 @@ public class Node : MonoBehaviour
             }
             var connection = Connections[connectionIndex];
             
-            var outputObj = Instantiate(Output, transform.position, Quaternion.identity) as GameObject;
+            var outputObj = Instantiate(Output, transform.position, Quaternion.identity);
             outputObj.transform.parent = transform;
             outputObj.GetComponent<Output>().Target = connection;
             Outputs.Add(outputObj.GetComponent<Output>());
