@@ -44,9 +44,7 @@ public class Node : MonoBehaviour
 
     protected void QueuePacket(Packet packetScript)
     {
-        var type = packetScript.CurrencyType;
-        var value = packetScript.CryptoValue;
-        QueuePacket(type, value);
+        QueuePacket(packetScript.CurrencyType, packetScript.CryptoValue);
     }
 
     /// <summary>
