@@ -22,8 +22,8 @@ public class DiddleCursor : MonoBehaviour
     {
         isTurn = false;
         var renderer = gameObject.GetComponent<SpriteRenderer>();
-        var newRenderer = renderer.color;
-        renderer.color = newRenderer;
+        var color = renderer.color;
+        renderer.color = color;
     }
 
     public void MoveDown()
@@ -100,8 +100,8 @@ public class DiddleCursor : MonoBehaviour
     {
         isTurn = true;
         var renderer = gameObject.GetComponent<SpriteRenderer>();
-        var newRenderer = renderer.color;
-        renderer.color = newRenderer;
+        var color = renderer.color;
+        renderer.color = color;
     }
 
     private void FindNodeAndMessage(string message)
